@@ -22,9 +22,9 @@ public class JokerTest : MonoBehaviour {
 		Debug.Log("player 2 Hand: " + p2Hand.evaluatedHand);
 	}
 }
-public class FBScoreList
+public struct FBScoreList
 {
-	public string userName;
-	public string userID;
+	public string name;
+	public string id;
 	public int score;
 }

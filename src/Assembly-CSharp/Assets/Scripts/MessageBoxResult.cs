@@ -1,0 +1,6 @@
+public enum MessageBoxResult
+{
+    YES,
+    NO,
+    CLOSE
+}

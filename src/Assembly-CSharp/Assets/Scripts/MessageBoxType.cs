@@ -1,0 +1,6 @@
+public enum MessageBoxType
+{
+    NONE,
+    YESNO,
+    WAIT
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class TweenScale : MonoBehaviour {
+	private Vector3 startScale;
+	private Vector3 endScale;
+	private float duration;
+	private float elapsed;
+	private bool isTweening = false;
+
+	void Update () {
+		if(isTweening)
+		{
+			elapsed += Time.deltaTime;
+			float t = duration > 0f ? Mathf.Min(elapsed / duration, 1f) : 1f;
+			transform.localScale = Vector3.Lerp(startScale, endScale, t);
+			if(t >= 1f)
+				isTweening = false;
+		}
+	}
+
+	public void StartTween(Vector3 start, Vector3 end, float duration)
+	{
+		startScale = start;
+		endScale = end;
+		this.duration = duration;
+		elapsed = 0f;
+		isTweening = true;
+		transform.localScale = start;
+	}
+}

@@ -1,0 +1,6 @@
+public enum PurchaseStatus
+{
+	PURCHASED,
+	CANCELED,
+	FAILED
+}
