@@ -235,7 +235,8 @@ public class Constants
 
 	public static float GetLevelFromExp( float exp )
 	{ 
-		return Mathf.FloorToInt( Mathf.Log10( exp + 2 ) / Mathf.Log10( 2 ) );
+		int level = Mathf.FloorToInt( Mathf.Log10( exp + 2 ) / Mathf.Log10( 2 ) );
+		return Mathf.Pow( 2, level + 1 ) - 2 <= exp ? level + 1 : level;
 	}
 	#endregion
 }
