@@ -130,6 +130,7 @@ public class LinkAccount : MonoBehaviour {
                     PlayerPrefs.DeleteAll();
                     PlayerProfile.Nickname = message.GetString(0);
                     PlayerProfile.Coins = message.GetInt(1);
+                    PlayerProfile.CoinsInGame = PlayerProfile.Coins;
                     PlayerProfile.Exp = message.GetInt(2);
                     PlayerProfile.AnyGuestAccountFound = false;
 
