@@ -25,6 +25,15 @@ public class Seat : MonoBehaviour
         txtMoney.text = Constants.ShortCurrencyString(p.money);
         profileImg.color = Color.white;
         btnSit.SetActive(false);
+        //Others come with their unique id only: the name is in their player object, as PlayerSpot reads it.
+        if (p.Nickname == null)
+            DatabaseManager.GetUserDetails(Constants.client, p.UniqueId, r =>
+            {
+                if (r == null) return;
+                p.SetNickName(r.GetString("nickname"));
+                if (player == p)
+                    txtName.text = p.Nickname;
+            });
     }
 
     void EnableSit()

@@ -18,7 +18,10 @@ namespace PlayerIOClient
             if (!string.IsNullOrEmpty(roomId) && Server.Find(roomId, roomType) != null)
                 errorCallback?.Invoke(new PlayerIOError(ErrorCode.RoomAlreadyExists, "Room already exists: " + roomId));
             else
-                successCallback?.Invoke(Server.Create(roomId, roomType, visible, roomData).Id);
+            {
+                string id = Server.Create(roomId, roomType, visible, roomData).Id;
+                successCallback?.Invoke(id);
+            }
         }
 
         public void JoinRoom(string roomId, Dictionary<string, string> joinData, Callback<Connection> successCallback, Callback<PlayerIOError> errorCallback)
@@ -27,13 +30,17 @@ namespace PlayerIOClient
             if (room == null)
                 errorCallback?.Invoke(new PlayerIOError(ErrorCode.UnknownRoom, "Unknown room: " + roomId));
             else
-                successCallback?.Invoke(new Connection(room));
+            {
+                Connection connection = new Connection(room);
+                successCallback?.Invoke(connection);
+            }
         }
 
         public void CreateJoinRoom(string roomId, string roomType, bool visible, Dictionary<string, string> roomData, Dictionary<string, string> joinData, Callback<Connection> successCallback, Callback<PlayerIOError> errorCallback)
         {
             RoomInfo room = (string.IsNullOrEmpty(roomId) ? null : Server.Find(roomId, roomType)) ?? Server.Create(roomId, roomType, visible, roomData);
-            successCallback?.Invoke(new Connection(room));
+            Connection connection = new Connection(room);
+            successCallback?.Invoke(connection);
         }
 
         // Visible rooms of that type whose room data hold every search criterion.

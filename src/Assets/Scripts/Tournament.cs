@@ -871,7 +871,7 @@ public class Tournament : MonoBehaviour
         }
         else
         {
-            GameMessageManager._instance.DisplayMessage(string.Format("{0} won the tournament.", players[winnerId]));
+            GameMessageManager._instance.DisplayMessage(string.Format("{0} won the tournament.", players[winnerId].Nickname));
             if (curState != TableState.STARTING)
             {
                 TournamentLeaderboard._instance.ExtractRecordFromMsg(msg, players);

@@ -101,6 +101,7 @@ public class TournamentUI : MonoBehaviour
             if (roomInfo.OnlineUsers < 5)
             {
                 Game.roomId = availableRooms[i].Id;
+                RoomManager.JoinRoom(Constants.client, -1, Game.roomId, joinData, OnRoomJoinSuccess, OnRoomJoinFailed);
                 joining = true;
                 break;
             }
@@ -148,6 +149,7 @@ public class TournamentUI : MonoBehaviour
     {
         Tournament.roomId = roomId;
         Tournament.roomType = "Tournament";
+        RoomManager.JoinRoom(Constants.client, -1, roomId, joinData, OnRoomJoinSuccess, OnRoomJoinFailed);
     }
 
     private void OnRoomCreationFailed(PlayerIOError playerIOError)
