@@ -68,6 +68,11 @@ public static class Host
                     throw new Exception("usage: db <Table> <Key> field=value...");
                 Server.PutObject(words[1], words[2], Fields(words.Skip(3)).ToDictionary(f => f.Key, f => (object)f.Value));
                 return;
+            case "room":
+                if (words.Count < 3)
+                    throw new Exception("usage: room <RoomType> <Id> field=value...");
+                Server.OpenRoom(words[1], words[2], Fields(words.Skip(3)).ToDictionary(f => f.Key, f => f.Value));
+                return;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 return;
@@ -95,6 +100,8 @@ public static class Host
             if (n == words.Count)
             {
                 Button button = go.GetComponent<Button>();
+                if (!button.interactable)
+                    throw new Exception(go.name + " is not interactable");
                 button.onClick.Invoke();
                 return;
             }

@@ -74,10 +74,11 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
+            Console.WriteLine("Facebook app request: " + message + " " + data);
             Answer(callback, new Result(new Dictionary<string, object> { { "request", "1" }, { "to", new List<object>() } }));
         }
 
-        // Answers "/me", "/me/picture", "/me/friends", "/me/scores" (POST keeps the score, DELETE drops it) and "/app/scores".
+        // Answers "/me", "/me/picture", "/me/friends", "/me/scores" (POST keeps the score, DELETE drops it) and "/app/scores" (the kept scores and the friends' scores of graph.json).
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             string path = query.Split('?')[0];
@@ -92,7 +93,10 @@ namespace Facebook.Unity
             else if (path == "/me/scores" && method != HttpMethod.GET)
             {
                 if (method == HttpMethod.POST)
+                {
                     scores[me] = long.Parse(formData["score"]);
+                    Console.WriteLine("Facebook score: " + formData["score"]);
+                }
                 else
                     scores.Remove(me);
                 result = new Result(new Dictionary<string, object> { { "success", true } });
@@ -100,7 +104,10 @@ namespace Facebook.Unity
             else if (path == "/app/scores")
             {
                 List<Dictionary<string, object>> people = ((List<object>)Graph["friends"]).Cast<Dictionary<string, object>>().Concat(new[] { Me }).ToList();
-                result = new Result(new Dictionary<string, object> { { "data", scores.OrderByDescending(s => s.Value).Select(s => (object)new Dictionary<string, object> {
+                Dictionary<string, long> all = people.Where(p => p.ContainsKey("score")).ToDictionary(p => (string)p["id"], p => (long)p["score"]);
+                foreach (KeyValuePair<string, long> s in scores)
+                    all[s.Key] = s.Value;
+                result = new Result(new Dictionary<string, object> { { "data", all.OrderByDescending(s => s.Value).Select(s => (object)new Dictionary<string, object> {
                     { "score", s.Value }, { "user", new Dictionary<string, object> { { "id", s.Key }, { "name", people.First(p => (string)p["id"] == s.Key)["name"] } } } }).ToList() } });
             }
             else

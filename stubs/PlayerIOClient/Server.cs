@@ -60,6 +60,13 @@ namespace PlayerIOClient
             list.Add(new DatabaseObject(key, fields));
         }
 
+        // The server holds that visible room (another player's table); it stays until someone joins and all leave.
+        public static void OpenRoom(string roomType, string roomId, Dictionary<string, string> roomData)
+        {
+            if (Find(roomId, roomType) == null)
+                Create(roomId, roomType, true, roomData);
+        }
+
         internal static List<DatabaseObject> Table(string table)
         {
             List<DatabaseObject> list;

@@ -39,6 +39,7 @@ public class FriendManager : MonoBehaviour
             foreach (KeyValuePair<string, Friend> pair in appFriends)
             {
                 GameObject tab = Instantiate(friendTabPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                tab.name = pair.Key;
                 pair.Value.SetUpFriendTab(tab, friendContainer, pair.Key, this);
             }
             UpdateFriendsStatus(null);
