@@ -144,7 +144,7 @@ public static class Host
             else if (holder is InputField input)
                 input.text = arg;
             else if (holder is Slider slider)
-                slider.value = float.Parse(arg, CultureInfo.InvariantCulture);
+                slider.value = slider.maxValue = float.Parse(arg, CultureInfo.InvariantCulture);
             return holder;
         }
         return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);

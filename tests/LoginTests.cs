@@ -152,7 +152,6 @@ public class LoginTests
     [InlineData("key Escape", false)]
     public void LogoutLeavesConnectionsAndReturnsToAuthentication(string command, bool facebook)
     {
-        PlayerProfile.lobbyConn = null; // a fresh program's; earlier tests leave theirs
         using (Play play = new Play())
         {
             if (facebook)

@@ -17,7 +17,11 @@ public class Play : IDisposable
     {
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "teenpatti-" + Guid.NewGuid().ToString("N"));
         Console.SetOut(screen);
+        // What a new program starts without: earlier games in this process leave their sign-in, connections and swipes.
         Facebook.Unity.FB.LogOut();
+        PlayerProfile.lobbyConn = PlayerProfile.storeConn = null;
+        Game.customBootAmount = -1;
+        TouchKit.removeAllGestureRecognizers();
         Host.Start(DataPath);
     }
 

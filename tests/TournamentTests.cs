@@ -50,7 +50,7 @@ public class TournamentTests
             play.Run(Panel + " BtnJoinTournamentRoom", "wait 2");
             Assert.Equal("Tournament", SceneManager.GetActiveScene().name);
             Assert.Contains("[Tournament] <- Ready 5001", Server.Sent);
-            RoomInfo room = Server.Rooms.Single();
+            RoomInfo room = Server.Rooms.Single(r => r.RoomType == "Tournament");
             Assert.Equal("5000", room.RoomData["Tournament_Entry_Fee"]);
             Assert.Equal(1, room.OnlineUsers);
             Assert.False(ui.popUp.IsOpen);

@@ -118,6 +118,11 @@ public class PrivateTableUI : MonoBehaviour {
         JoinRoom();
     }
 
+    public void OnRoomCodeChange(string code)
+    {
+        roomId = code;
+    }
+
     public void OnAmountBtnDown(int dir)
     {
         btnPressed = true;

@@ -36,6 +36,12 @@ public class MainMenu : MonoBehaviour
 		SetUpLevelButtons();
 		SetPlayerDetails();
 		SceneManager.sceneLoaded += OnSceneWasLoaded;
+		AddGestureRecognizers();
+	}
+
+	void OnDestroy()
+	{
+		RemoveGestureRecognizers();
 	}
 
 	void OnSceneWasLoaded(Scene scene, LoadSceneMode loadSceneMode)
