@@ -251,7 +251,7 @@ public class Game : MonoBehaviour
             Debug.LogError("Seat number is not int : " + seat);
         }
 
-        int offSetSeat = ((avgSeatRotation - seatInt) % MAX_SEAT);
+        int offSetSeat = ((seatInt - avgSeatRotation) % MAX_SEAT);
 
         offSetSeat = offSetSeat < 0 ? MAX_SEAT + offSetSeat : offSetSeat;
 
