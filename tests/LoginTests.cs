@@ -20,7 +20,8 @@ public class LoginTests
     {
         string data = Path.Combine(Path.GetTempPath(), "teenpatti-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tMusicStatus\t0\n");
+        EngineHost.DataPath = data;
+        PlayerPrefsManager.SetMusicStatus(false); // saved by an earlier start
         AudioListener.volume = 1;
         using (Play play = new Play(data))
         {
