@@ -132,7 +132,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void BackOnAuthenticationAsksAndNoClosesIt()
+    public void BackOnAuthenticationAsksNoClosesItYesQuits()
     {
         using (Play play = new Play())
         {
@@ -145,6 +145,9 @@ public class LoginTests
             play.Run("Overlay/MessageBox/Buttons/BtnNo");
             Assert.Equal(Vector3.zero, box.transform.localScale);
             Assert.Equal("Authentication", Scene);
+            Assert.False(EngineHost.QuitRequested);
+            play.Run("key Escape", "Overlay/MessageBox/Buttons/BtnYes");
+            Assert.True(EngineHost.QuitRequested);
         }
     }
 

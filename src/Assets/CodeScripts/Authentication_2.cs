@@ -87,7 +87,7 @@ public class Authentication_2 : MonoBehaviour
 	#region MESSAGE BOX BUTTON CLICK EVENT
 	void OnMessageBoxButtonClicked( MessageBoxResult msgResult )
 	{
-		if( msgResult == MessageBoxResult.CLOSE )
+		if( msgResult == MessageBoxResult.YES )
 			Application.Quit();
 		else if( msgResult == MessageBoxResult.NO )
 			BackButtonManager.instance.HideWindow();
