@@ -178,6 +178,7 @@ public class TournamentTests
     [InlineData(0, "Chaal 1 false 10 40", "Sideshow 2 1 60", "SideshowReject")]
     [InlineData(0, "Chaal 1 false 10 40", "Sideshow 2 1 60", "SideshowAccept 2 1")]
     [InlineData(0, "Chaal 1 false 10 40", "Sideshow 2 1 60", "SideshowAccept 1 2")]
+    [InlineData(4, "Chaal 1 false 10 40", "Chaal 2 false 10 50", "Chaal 3 false 10 60", "Sideshow 1 3 80", "SideshowAccept 1 3")]
     public void TurnOrder(int seat, params string[] moves)
     {
         using (Play play = Table())

@@ -735,6 +735,8 @@ public class Tournament : MonoBehaviour
     void SideshowAccept(int winnerId, int loserId)
     {
         GameMessageManager._instance.DisplayMessage(string.Format("{0} won the sideshow.", winnerId == selfId ? "You" : players[winnerId].Nickname), true, 1.5f);
+        if (activePlayers.IndexOf(loserId) > currentTurn)
+            currentTurn++;
         activePlayers.Remove(loserId);
 
         if (currentTurn >= activePlayers.Count)
