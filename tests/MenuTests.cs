@@ -154,6 +154,7 @@ public class MenuTests
             Assert.Equal("Game", Scene);
             Assert.Equal(1, Server.Rooms.Single(r => r.Id == "K7Q2").OnlineUsers);
             Assert.Contains("GameLogic/gameTypePanel/0: Private Table", play.Output);
+            Assert.Equal("K7Q2", Game.roomId); // the table's code, for invites from it
         }
     }
 

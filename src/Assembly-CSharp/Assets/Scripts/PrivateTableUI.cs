@@ -166,6 +166,7 @@ public class PrivateTableUI : MonoBehaviour {
     private void OnRoomJoin(Connection connection)
     {
         Game.gameConnection = connection;
+        Game.roomId = roomId;
         Game.gameRoomType = 9;
         LevelManager.LoadLevel("Game");
     }
