@@ -34,7 +34,7 @@ public class GameTests
     public static GameObject Find(string path) => EngineHost.Find(path);
     public static string Art(string path) => Find(path).GetComponent<SpriteRenderer>().sprite.name;
     public static bool Shown(string path) => Find(path).transform.localScale == Vector3.one;
-    public static void Has(Play play, params string[] lines) { foreach (string l in lines) Assert.Contains(l, play.Output); }
+    internal static void Has(Play play, params string[] lines) { foreach (string l in lines) Assert.Contains(l, play.Output); }
     public static bool Sent(string line) => Server.Sent.Contains("[GameRoom] <- " + line);
 
     [Fact]
