@@ -17,7 +17,7 @@ public class MenuTests
     [Fact]
     public void MenuShowsDetailsAndLobbyUpdatesThem()
     {
-        using (Play play = new Play().GuestLogin(exp: 120))
+        using (Play play = new Play().GuestLogin())
         {
             Assert.True(Sent("[LobbyRoom] <- FetchDetails"));
             Assert.Contains("Lvl Star/Text: Level 6", play.Output);

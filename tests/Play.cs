@@ -34,12 +34,12 @@ public class Play : IDisposable
     }
 
     // A new guest signs up and the server answers with this profile: the game is then on MainMenu.
-    public Play GuestLogin(string nick = "Raju", int coins = 50000, int exp = 120)
+    public Play GuestLogin(string nick = "Raju", int coins = 50000)
     {
         return Run("wait 2", "Authentication BtnOnLoginViaGuest",
             "Canvas/Guest Registration OnEndEditNickname " + nick, "Canvas/Guest Registration BtnRegistation",
             "> GuestIDRoom GuestID 5001", "> LoginRoom CreateProfile",
-            string.Format("> LoginRoom GotProfile {0} {1} 2 {2} 3 10 5000 Trail 0,10000,100000", nick, coins, exp));
+            string.Format("> LoginRoom GotProfile {0} {1} 2 120 3 10 5000 Trail 0,10000,100000", nick, coins));
     }
 
     public string Output => screen.ToString();
