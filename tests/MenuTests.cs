@@ -57,21 +57,20 @@ public class MenuTests
         }
     }
 
+    // Open tables are fetched each time the menu loads: a new guest's, and one opened while on the menu.
     [Fact]
     public void ListedRoomOfTypeAndTierIsJoined()
     {
-        using (Play play = new Play().GuestLogin())
+        using (Play play = new Play().Run("room GameRoom other roomType=1 tier=2", "room GameRoom mine roomType=1 tier=1").GuestLogin())
         {
-            var client = Constants.client;
-            client.Multiplayer.CreateRoom("other", "GameRoom", true, new Dictionary<string, string> { { "roomType", "1" }, { "tier", "2" } }, id => { }, null);
-            client.Multiplayer.CreateRoom("mine", "GameRoom", true, new Dictionary<string, string> { { "roomType", "1" }, { "tier", "1" } }, id => { }, null);
-            RoomManager.instance.FetchGameRooms();
             play.Run("Button Canvas/Button Panel/Game Buttons/BtnJokerGame", "wait 1");
             Assert.Equal("Game", Scene);
             Assert.Equal(2, Server.Rooms.Count(r => r.RoomType == "GameRoom"));
             Assert.Equal(1, Server.Rooms.Single(r => r.Id == "mine").OnlineUsers);
             Assert.True(Sent("[LobbyRoom] <- UpdateStatus Game:mine:1"));
             Assert.Contains("GameLogic/gameTypePanel/0: Single Joker", play.Output);
+            play.Run("GameLogic BtnLobby", "room GameRoom later roomType=1 tier=1", "Main Camera BtnStore", "Store BtnBack", "Main Camera BtnJokerGame");
+            Assert.True(Sent("[LobbyRoom] <- UpdateStatus Game:later:1"));
         }
     }
 

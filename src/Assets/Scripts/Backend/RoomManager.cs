@@ -15,6 +15,13 @@ public class RoomManager : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    //Keeps the list current: fetched again each time the menu loads.
+    void OnLevelWasLoaded(int levelIndex)
+    {
+        if (Application.loadedLevelName == "MainMenu" && Constants.client != null)
+            FetchGameRooms();
+    }
+
     public void FetchGameRooms()
     {
         Constants.client.Multiplayer.ListRooms(Constants.GAME_ROOM_TYPE, null, 0, 0,
