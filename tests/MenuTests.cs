@@ -28,6 +28,11 @@ public class MenuTests
             Assert.Contains("Lvl Star/Text: Level 8", play.Since(mark));
             Assert.Contains("BtnStore/Text: ₹60,000", play.Since(mark));
             Assert.Equal(246f / 256, Find("Button Canvas/Player Profile Panel/ExpBarFill").transform.localScale.x, 3);
+            mark = play.Mark();
+            play.Run("Main Camera BtnStore", "Store BtnBack", "Main Camera BtnFindGame", "GameLogic BtnLobby");
+            Assert.Equal("MainMenu", Scene);
+            Assert.Equal("₹60,000", Find("Button Canvas/Button Panel/BtnStore/Text").GetComponent<Text>().text);
+            Assert.DoesNotContain("in your last match", play.Since(mark));
         }
     }
 

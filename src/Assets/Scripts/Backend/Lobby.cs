@@ -136,6 +136,7 @@ public class Lobby : MonoBehaviour {
     void OnRewardRecieved(int coins)
     {
         PlayerProfile.Coins = coins;
+        PlayerProfile.CoinsInGame = coins;
         if (Application.loadedLevelName == "MainMenu")
         {
             GameObject.Find("Main Camera").SendMessage("SetPlayerDetails");
@@ -157,6 +158,7 @@ public class Lobby : MonoBehaviour {
             return;
         }
         PlayerProfile.Coins = coins;
+        PlayerProfile.CoinsInGame = coins;
         PlayerProfile.Exp = exp;
         GameObject.Find("Main Camera").SendMessage("SetPlayerDetails");
     }
