@@ -192,6 +192,9 @@ public class LoginTests
             Assert.Equal(90000, PlayerProfile.Coins);
             Assert.Equal("fb100001", PlayerProfile.UniqueId);
             Assert.Equal(0, Users("AccountLinkRoom"));
+            Assert.False(EngineHost.Find("Overlay/Overlay Panel").activeSelf);
+            play.Run("> FriendsRoom Invite Vikram T9:0:100");
+            Assert.Contains("Overlay/MessageBox/msgText: Vikram invited you to join the table.", play.Output);
         }
     }
 }

@@ -95,6 +95,8 @@ public class LinkAccount : MonoBehaviour {
         }
         fbLinkAccountConn.Disconnect();
         Lobby.instance.LeaveLobby();
+        Overlay.instance.Hide();
+        FriendManager._instance.InitializeFriendRoom();
         SceneManager.LoadScene("MainMenu");
     }
     #endregion
