@@ -35,19 +35,19 @@ public class TournamentTests
         using (Play play = new Play().GuestLogin("Raju", 50000))
         {
             TournamentUI ui = Get<TournamentUI>(Panel);
-            play.Run(Panel + " OnTournamentTypeChange 3");
-            Assert.False(ui.joinButton.interactable);
+            play.Run(Panel + " OnTournamentTypeChange 3", Panel + "/joinButton");
+            Assert.Contains("host: joinButton is not interactable", play.Output);
+            Assert.DoesNotContain(Server.Rooms, r => r.RoomType == "Tournament");
             Assert.Contains(Panel + "/entryFee: Entry Fee\n₹25,000", play.Output);
             play.Run(Panel + " BtnShowTournamentSelectionWindow", Panel + " BtnShowTournamentInfo");
             Assert.True(ui.popUp.IsOpen && ui.tournamentInfoPopUp.IsOpen);
             play.Run(Panel + " BtnHideTournamentInfo");
             Assert.False(ui.tournamentInfoPopUp.IsOpen);
             play.Run(Panel + " OnTournamentTypeChange 1");
-            Assert.True(ui.joinButton.interactable);
             Assert.Contains(Panel + "/buyIn: Buy In\n₹25,000", play.Output);
             Assert.Contains(Panel + "/winningAmount: Winning Amount\n₹1,25,000", play.Output);
 
-            play.Run(Panel + " BtnJoinTournamentRoom", "wait 2");
+            play.Run(Panel + "/joinButton", "wait 2");
             Assert.Equal("Tournament", SceneManager.GetActiveScene().name);
             Assert.Contains("[Tournament] <- Ready 5001", Server.Sent);
             RoomInfo room = Server.Rooms.Single(r => r.RoomType == "Tournament");
