@@ -215,8 +215,10 @@ public class GameTests
             Assert.True(Find("Seats/Seat 3/btnSit").activeSelf);
             Has(play, Msg + "Sita left the seat.");
             Assert.False(Game._instance.players.ContainsKey(Sita));
+            int mark = play.Mark();
             play.Run("room GameRoom other roomType=0", "GameLogic BtnSwitch", "wait 1", G + "Welcome simple5001 5001 18000 100 100 12800 102400 0 1 12800");
             Assert.Equal("other", Game.roomId);
+            Assert.DoesNotContain("scene: MainMenu", play.Since(mark));
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             play.Run("GameLogic BtnLobby", "wait 1");
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);

@@ -110,8 +110,12 @@ namespace PlayerIOClient
                 return;
             Connected = false;
             Server.Leave(this);
-            if (OnDisconnect != null)
-                OnDisconnect(this, "Disconnected");
+            // A real connection reports the disconnect later, from the network: here at the next frame.
+            UnityEngine.Engine.nextFrame.Add(() =>
+            {
+                if (OnDisconnect != null)
+                    OnDisconnect(this, "Disconnected");
+            });
         }
 
         internal void Deliver(Message message)

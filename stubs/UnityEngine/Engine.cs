@@ -41,6 +41,7 @@ namespace UnityEngine
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+        internal static List<Action> nextFrame = new List<Action>(); // what the network reports, run at the next frame's start
         internal static HashSet<KeyCode> keysNow = new HashSet<KeyCode>(), keysPending = new HashSet<KeyCode>();
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static bool building, inFrame, quit;
@@ -52,7 +53,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             foreach (var r in roots) MarkDestroyed(r);
-            roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+            roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); nextFrame.Clear();
             keysNow.Clear(); keysPending.Clear(); resources.Clear();
             building = inFrame = quit = false; looseDepth = 0; frame = 0; time = 0;
             sceneName = ""; pendingScene = null; sceneIndex = -1;
@@ -348,6 +349,9 @@ namespace UnityEngine
             inFrame = true;
             try
             {
+                var reported = nextFrame.ToArray();
+                nextFrame.Clear();
+                foreach (var a in reported) try { a(); } catch (Exception e) { Report(e); }
                 behaviours.RemoveAll(b => b.destroyed);
                 var snap = behaviours.ToArray();
                 foreach (var mb in snap)
