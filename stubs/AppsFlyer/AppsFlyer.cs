@@ -1,14 +1,10 @@
-// Stand-in for the AppsFlyer analytics SDK: records and prints what it is given.
+// Stand-in for the AppsFlyer analytics SDK: prints what it is given.
 using System;
-using System.Collections.Generic;
 
 public class AppsFlyer
 {
-    public static readonly List<string> Calls = new List<string>();
-
     static void Record(string call)
     {
-        Calls.Add(call);
         Console.WriteLine("AppsFlyer: " + call);
     }
 

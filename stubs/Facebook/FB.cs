@@ -78,7 +78,7 @@ namespace Facebook.Unity
             Answer(callback, new Result(new Dictionary<string, object> { { "request", "1" }, { "to", new List<object>() } }));
         }
 
-        // Answers "/me", "/me/picture", "/me/friends", "/me/scores" (POST keeps the score, DELETE drops it) and "/app/scores" (the kept scores and the friends' scores of graph.json).
+        // Answers "/me", "/me/picture", "/me/friends", POST "/me/scores" (keeps the score) and "/app/scores" (the kept scores and the friends' scores of graph.json).
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             string path = query.Split('?')[0];
@@ -90,15 +90,10 @@ namespace Facebook.Unity
                 result = new Result(new Dictionary<string, object>()) { Texture = new Texture2D(128, 128) };
             else if (path == "/me/friends")
                 result = new Result(new Dictionary<string, object> { { "data", Graph["friends"] } });
-            else if (path == "/me/scores" && method != HttpMethod.GET)
+            else if (path == "/me/scores" && method == HttpMethod.POST)
             {
-                if (method == HttpMethod.POST)
-                {
-                    scores[me] = long.Parse(formData["score"]);
-                    Console.WriteLine("Facebook score: " + formData["score"]);
-                }
-                else
-                    scores.Remove(me);
+                scores[me] = long.Parse(formData["score"]);
+                Console.WriteLine("Facebook score: " + formData["score"]);
                 result = new Result(new Dictionary<string, object> { { "success", true } });
             }
             else if (path == "/app/scores")

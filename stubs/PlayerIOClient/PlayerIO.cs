@@ -29,14 +29,11 @@ namespace PlayerIOClient
         public static bool UseSecureApiRequests;
         public static readonly QuickConnect QuickConnect = new QuickConnect();
 
-        // Simple users are "simple" + username; a connection without username (e.g. guestregister) uses its userId.
+        // A sign-in needs a username, or a userId for a connection without one (e.g. guestregister).
         public static void Authenticate(string gameId, string connectionId, Dictionary<string, string> authenticationArguments, string[] playerInsightSegments, Callback<Client> successCallback, Callback<PlayerIOError> errorCallback)
         {
-            string id;
-            if (authenticationArguments != null && authenticationArguments.TryGetValue("username", out id))
-                successCallback(new Client("simple" + id));
-            else if (authenticationArguments != null && authenticationArguments.TryGetValue("userId", out id))
-                successCallback(new Client(id));
+            if (authenticationArguments != null && (authenticationArguments.ContainsKey("username") || authenticationArguments.ContainsKey("userId")))
+                successCallback(new Client());
             else
                 errorCallback(new PlayerIOError(ErrorCode.InvalidAuth, "no username or userId"));
         }
@@ -44,12 +41,12 @@ namespace PlayerIOClient
 
     public class QuickConnect
     {
-        // The access token must be the Facebook stand-in's current one; the user is "fb" + its user id.
+        // The access token must be the Facebook stand-in's current one.
         public void FacebookOAuthConnect(string gameId, string accessToken, string partnerId, string[] playerInsightSegments, Callback<Client> successCallback, Callback<PlayerIOError> errorCallback)
         {
             Facebook.Unity.AccessToken token = Facebook.Unity.AccessToken.CurrentAccessToken;
             if (token != null && token.TokenString == accessToken)
-                successCallback(new Client("fb" + token.UserId));
+                successCallback(new Client());
             else
                 errorCallback(new PlayerIOError(ErrorCode.InvalidAuth, "unknown Facebook access token"));
         }
@@ -57,14 +54,8 @@ namespace PlayerIOClient
 
     public class Client
     {
-        public string ConnectUserId;
         public Multiplayer Multiplayer = new Multiplayer();
         public BigDB BigDB = new BigDB();
-
-        public Client(string connectUserId)
-        {
-            ConnectUserId = connectUserId;
-        }
 
         public void Logout()
         {

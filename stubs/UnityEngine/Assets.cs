@@ -16,7 +16,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { Init(width, height); }
         void Init(int w, int h) { width = w; height = h; px = new Color[w * h]; for (int i = 0; i < px.Length; i++) px[i] = Color.white; }
         public Color GetPixel(int x, int y) { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); return px[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) px[y * width + x] = c; }
         public Color[] GetPixels() => (Color[])px.Clone();
         public void SetPixels(Color[] colors) { if (colors.Length != px.Length) throw new ArgumentException("Array size must be at least width*height"); px = (Color[])colors.Clone(); }
         public void Apply() { }
@@ -60,9 +59,7 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
     }
 
     public sealed class Animator : Behaviour
@@ -83,9 +80,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
+        public void SetFloat(string name, float value) { }
     }
 
     public class Renderer : Component

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static string DataPath { get; set; }
         public static void Reset() => Engine.Reset();
         public static void LoadScene(string name) => Engine.LoadSceneNow(name);
-        public static void RunFrame() => Engine.RunFrame();
         public static void RunSeconds(float seconds) { int n = (int)Math.Round(seconds * 20); for (int i = 0; i < n; i++) Engine.RunFrame(); }
         public static void PressKey(KeyCode key) => Engine.keysPending.Add(key);
         public static GameObject MakePrefab(string name, Action<GameObject> build = null)
@@ -26,7 +25,6 @@ namespace UnityEngine
             Engine.FillTree(go);
             return go;
         }
-        public static IEnumerable<GameObject> RootObjects => Engine.roots.Where(r => !r.destroyed).ToArray();
         public static GameObject Find(string path) => Engine.FindPath(path, false);
         public static bool QuitRequested => Engine.quit;
     }
@@ -127,7 +125,7 @@ namespace UnityEngine
         internal static void Deactivate(GameObject go)
         {
             foreach (var c in go.components.ToArray())
-                if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); StopCoroutines(k => k.owner == mb); }
+                if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; StopCoroutines(k => k.owner == mb); }
             foreach (var ch in go.transform.children.ToArray()) Deactivate(ch.go);
         }
 
@@ -148,7 +146,7 @@ namespace UnityEngine
             if (b is MonoBehaviour mb && b.go != null && Live(b.go) && mb.awoken)
             {
                 if (value && !mb.onEnabled) { mb.onEnabled = true; Call(mb, "OnEnable"); }
-                else if (!value && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+                else if (!value && mb.onEnabled) mb.onEnabled = false;
             }
         }
 
@@ -252,7 +250,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+                    mb.onEnabled = false;
                     if (mb.awoken) Call(mb, "OnDestroy");
                 }
                 c.destroyed = true;
@@ -361,7 +359,6 @@ namespace UnityEngine
                         if (Call(mb, "Start") is IEnumerator r) StartCoroutine(mb, r, null);
                     }
                 foreach (var mb in snap) if (mb.started && Runs(mb)) Call(mb, "Update");
-                foreach (var mb in snap) if (mb.started && Runs(mb)) Call(mb, "LateUpdate");
                 foreach (var co in coroutines.ToArray())
                 {
                     if (!coroutines.Contains(co)) continue;

@@ -95,7 +95,7 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => e.owner == this && e.method == methodName);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
@@ -112,7 +112,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public Vector3 localPosition { get => lpos; set => lpos = value; }
         public Vector3 position { get => parentT == null ? lpos : parentT.position + lpos; set => lpos = parentT == null ? value : value - parentT.position; }
-        public Quaternion localRotation { get => lrot; set => lrot = value; }
         public Quaternion rotation { get => parentT == null ? lrot : parentT.rotation * lrot; set => lrot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 
         public Vector3 localEulerAngles { get => lrot.eulerAngles; set => lrot = Quaternion.Euler(value); }
@@ -133,7 +132,6 @@ namespace UnityEngine
             if (l == null) return;
             l.Remove(this); l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
         }
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform

@@ -18,7 +18,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) Run(() => c()); }
     }
@@ -91,8 +90,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        float fill = 1;
     }
 
     public class Selectable : UIBehaviour
@@ -109,13 +106,10 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         string txt = "";
-        SubmitEvent endEdit = new SubmitEvent();
         OnChangeEvent changed = new OnChangeEvent();
         public string text { get => txt; set { value ??= ""; if (value == txt) return; txt = value; changed.Invoke(value); } }
-        public SubmitEvent onEndEdit { get => endEdit; set => endEdit = value; }
         public OnChangeEvent onValueChanged { get => changed; set => changed = value; }
     }
 
