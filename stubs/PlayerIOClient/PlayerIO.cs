@@ -64,13 +64,8 @@ namespace PlayerIOClient
 
     public class ServerEndpoint
     {
-        public string Address;
-        public int Port;
-
         public ServerEndpoint(string address, int port)
         {
-            Address = address;
-            Port = port;
         }
     }
 }

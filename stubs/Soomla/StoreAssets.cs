@@ -15,14 +15,10 @@ namespace Soomla.Store
 
     public abstract class VirtualItem
     {
-        public string Name;
-        public string Description;
         public string ItemId;
 
         protected VirtualItem(string name, string description, string itemId)
         {
-            Name = name;
-            Description = description;
             ItemId = itemId;
         }
     }
@@ -59,13 +55,8 @@ namespace Soomla.Store
 
     public class VirtualCategory
     {
-        public string Name;
-        public List<string> GoodItemIds;
-
         public VirtualCategory(string name, List<string> goodItemIds)
         {
-            Name = name;
-            GoodItemIds = goodItemIds;
         }
     }
 
@@ -84,15 +75,11 @@ namespace Soomla.Store
     // The market's price text comes from the asset's own price, in US dollars.
     public class MarketItem
     {
-        public string ProductId;
-        public double Price;
         public string MarketPriceAndCurrency;
         public string MarketCurrencyCode = "USD";
 
         public MarketItem(string productId, double price)
         {
-            ProductId = productId;
-            Price = price;
             MarketPriceAndCurrency = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
         }
     }
