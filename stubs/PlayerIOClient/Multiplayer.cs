@@ -141,11 +141,6 @@ namespace PlayerIOClient
             return new Message(type, parameters);
         }
 
-        public uint Count
-        {
-            get { return (uint)values.Count; }
-        }
-
         public string GetString(uint index)
         {
             return Convert.ToString(values[(int)index], CultureInfo.InvariantCulture);

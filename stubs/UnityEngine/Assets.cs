@@ -66,7 +66,6 @@ namespace UnityEngine
         public string currentState { get; private set; }
         public float speed { get; set; } = 1;
         public void Play(string stateName) => currentState = stateName;
-        public void Play(string stateName, int layer) => currentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = currentState };
     }

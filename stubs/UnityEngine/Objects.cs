@@ -20,7 +20,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, position, rotation);
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
         public static void DontDestroyOnLoad(Object target) => Engine.Keep(target);
     }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         internal bool active = true, inWorld, kept;
         internal GameObject(string name, bool loose) { this.name = name; Engine.AddComponentRaw(this, typeof(RectTransform)); if (!loose) Engine.AddRoot(this); }
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Engine.looseDepth > 0) { }
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
@@ -61,8 +59,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -84,14 +80,10 @@ namespace UnityEngine
             return r == null ? null : Engine.StartCoroutine(this, r, methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.owner == this && c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, at = Engine.time + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, at = Engine.time + time, rate = repeatRate });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(e => e.owner == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(e => e.owner == this && e.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Exists(e => e.owner == this);
         public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => e.owner == this && e.method == methodName);
     }
 

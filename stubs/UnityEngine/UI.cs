@@ -106,11 +106,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         string txt = "";
-        OnChangeEvent changed = new OnChangeEvent();
-        public string text { get => txt; set { value ??= ""; if (value == txt) return; txt = value; changed.Invoke(value); } }
-        public OnChangeEvent onValueChanged { get => changed; set => changed = value; }
+        public string text { get => txt; set => txt = value ?? ""; }
     }
 
     public class Slider : Selectable
