@@ -95,6 +95,20 @@ public class LoginTests
     }
 
     [Fact]
+    public void CancelledFacebookLoginShowsLoginFailed()
+    {
+        using (Play play = new Play())
+        {
+            play.Run("wait 2");
+            Facebook.Unity.FB.CancelNextLogInForTest();
+            play.Run("Authentication BtnOnLoginViaFb", "wait 1");
+            Assert.Contains("Overlay/MessageBox/msgText: Login Failed", play.Output);
+            Assert.False(EngineHost.Find("Canvas/Login Overlay").activeSelf);
+            Assert.Equal(0, Users("LoginRoom"));
+        }
+    }
+
+    [Fact]
     public void ReturningGuestLogsInByItself()
     {
         string data;
@@ -179,6 +193,11 @@ public class LoginTests
     {
         using (Play play = new Play().GuestLogin("Raju", 50000))
         {
+            Facebook.Unity.FB.CancelNextLogInForTest();
+            play.Run("Pop-Up Canvas/Settings Panel BtnLinkAccount", "wait 1");
+            Assert.False(EngineHost.Find("Overlay/Overlay Panel").activeSelf);
+            Assert.Equal(0, Users("AccountLinkRoom"));
+            Assert.DoesNotContain("Exception", play.Output);
             play.Run("Pop-Up Canvas/Settings Panel BtnLinkAccount");
             Assert.Equal(2, Users("AccountLinkRoom"));
             play.Run("> AccountLinkRoom LinkProfile");

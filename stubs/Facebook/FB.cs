@@ -13,6 +13,7 @@ namespace Facebook.Unity
     {
         static Dictionary<string, object> graph;
         static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+        static bool cancelNextLogIn;
 
         public static bool IsInitialized { get; private set; }
 
@@ -61,8 +62,20 @@ namespace Facebook.Unity
             LogIn(callback);
         }
 
+        // Stand-in only, for tests: the person closes the next login dialog, which answers cancelled and signs no one in.
+        public static void CancelNextLogInForTest()
+        {
+            cancelNextLogIn = true;
+        }
+
         static void LogIn(FacebookDelegate<ILoginResult> callback)
         {
+            if (cancelNextLogIn)
+            {
+                cancelNextLogIn = false;
+                Answer(callback, new Result(new Dictionary<string, object>()) { Cancelled = true });
+                return;
+            }
             AccessToken.CurrentAccessToken = new AccessToken((string)Me["id"]);
             Answer(callback, new Result(new Dictionary<string, object> { { "user_id", AccessToken.CurrentAccessToken.UserId }, { "access_token", AccessToken.CurrentAccessToken.TokenString } }));
         }

@@ -73,7 +73,7 @@ public class FBManager
 
     public static void LoginForRead(Action<bool> callback = null)
     {
-        var read_perms = new List<string>() { "public_profile, user_friends, email" };
+        var read_perms = new List<string>() { "public_profile", "user_friends", "email" };
         FB.LogInWithReadPermissions(read_perms, LoginCallback);
         loginCallback = callback;
     }
@@ -85,6 +85,10 @@ public class FBManager
             if (read)
             {
                 LoginForPublish(callback);
+            }
+            else if (callback != null)
+            {
+                callback(false);
             }
         });
     }
@@ -275,7 +279,7 @@ public class FBManager
 
         if (pictureCallback != null)
         {
-            pictureCallback(iGraphResult.Texture);
+            pictureCallback(tex);
             pictureCallback = null;
         }
     }

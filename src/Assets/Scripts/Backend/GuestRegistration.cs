@@ -45,7 +45,7 @@ public class GuestRegistration
         }
         else
         {
-            RegisterNewGuest(postRegisterCB);
+            PlayerIO.Authenticate(Constants.gameId, "guestregister", new Dictionary<string, string> { { "userId", "guest" } }, null, OnAuthSuccess, OnAuthFail);
         }
     }
 

@@ -109,6 +109,7 @@ public class LinkAccount : MonoBehaviour {
         {
             newClient.Multiplayer.DevelopmentServer = new ServerEndpoint(ipAddress, 8184);
         }
+        CreateAndJoinLinkAccountRoom();
     }
     void OnLinkingFailed(PlayerIOError playerIOError)
     {
@@ -151,10 +152,14 @@ public class LinkAccount : MonoBehaviour {
     #region FB_CALLBACKS
     void OnLoginComplete(bool isLoggedIn)
     {
+        if (!isLoggedIn)
+        {
+            Overlay.instance.Hide();
+            return;
+        }
         PlayerIOAuthUser();
         FBManager.FetchProfilePic(OnProfilePicFetched);
         FriendManager._instance.FetchFriendsList();
-        CreateAndJoinLinkAccountRoom();
     }
 
     void OnProfileFetched(string firstName, string email)
