@@ -290,16 +290,17 @@ public class MenuTests
     {
         using (Play play = new Play().GuestLogin())
         {
+            // simpleguest8 has no player object: passed over, the rest still listed
             play.Run("db Leaderboard simpleguest7 winamount=90000", "db PlayerObjects simpleguest7 nickname=Amit avatar=2",
-                "db Leaderboard fb1234 winamount=1250000", "db PlayerObjects fb1234 nickname=Sonia",
+                "db Leaderboard simpleguest8 winamount=60000", "db Leaderboard fb1234 winamount=1250000", "db PlayerObjects fb1234 nickname=Sonia",
                 "db Leaderboard 5001 winamount=12000", "db PlayerObjects 5001 nickname=Raju",
                 "Main Camera BtnLeaderboard", "wait 1");
             Assert.Equal("Leaderboard", Scene);
             string shown = play.Output.Substring(play.Output.IndexOf("scene: Leaderboard"));
-            Assert.Contains("Leaderboard/localPlayerObj/0/0: 3\n", shown.Replace("\r", ""));
+            Assert.Contains("Leaderboard/localPlayerObj/0/0: 4\n", shown.Replace("\r", ""));
             Assert.Contains("Leaderboard/localPlayerObj/3: ₹12,000", shown);
             Assert.Contains("Score(Clone)/0/0: 1\nScore(Clone)/2/0: Amit\nScore(Clone)/2/1: ₹90,000", shown.Replace("\r", ""));
-            Assert.Contains("Score(Clone)/0/0: 2\nScore(Clone)/2/0: Sonia\nScore(Clone)/2/1: ₹12,50,000", shown.Replace("\r", ""));
+            Assert.Contains("Score(Clone)/0/0: 3\nScore(Clone)/2/0: Sonia\nScore(Clone)/2/1: ₹12,50,000", shown.Replace("\r", ""));
             Transform rows = Find("Leaderboard").GetComponent<Leaderboard>().contentHeader;
             Assert.Equal(3, rows.childCount);
             Assert.NotNull(rows.GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>().sprite);

@@ -16,7 +16,7 @@ public class DatabaseManager
         //Load user from given table key 
         client.BigDB.Load(tableName, key, delegate (DatabaseObject result)
         {
-            if (result != null && callback != null)
+            if (callback != null)
             {
                 callback(result);
             }

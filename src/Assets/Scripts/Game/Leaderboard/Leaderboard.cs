@@ -17,6 +17,7 @@ public class Leaderboard : MonoBehaviour {
 
     #region PRIVATE_VARIABLE
     private long localPlayerWinAmount = -1;                                                            // local player win amount call    
+    private string localPlayerRank = MAX_NUMBER_OF_RECORD + string.Empty;                                    // local player rank, set once the leaderboard is fetched
     private const int MAX_NUMBER_OF_RECORD = 100;                                                           // number of record fetch form database
     #endregion // PRIVATE_VARIABLE
 
@@ -34,7 +35,7 @@ public class Leaderboard : MonoBehaviour {
                 if (this == null)
                     return;
                 localPlayerWinAmount = winAmount;
-                SetLocalPlayerData(MAX_NUMBER_OF_RECORD + string.Empty, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D,100), PlayerProfile.Nickname, winAmount);       // set local player data to leaderboard info lable
+                SetLocalPlayerData(localPlayerRank, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D,100), PlayerProfile.Nickname, winAmount);       // set local player data to leaderboard info lable
             });
 
         DatabaseManager.RetrieveLeaderboard(Constants.client, MAX_NUMBER_OF_RECORD, OnLeaderboardRetrive);                             // fetch leader board data from datebase
@@ -80,13 +81,13 @@ public class Leaderboard : MonoBehaviour {
             if (scoreList[i].Key == uniqueId )
             {
                 localRecord = true;
-                SetLocalPlayerData((i + 1) + string.Empty, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D, 100), PlayerProfile.Nickname, localPlayerWinAmount);
+                SetLocalPlayerData(localPlayerRank = (i + 1) + string.Empty, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D, 100), PlayerProfile.Nickname, localPlayerWinAmount);
                 break;
             }
         }
 
         if (!localRecord)                                                                                                                                  // if local player is not presetn in first MAX_NUMBER_OF_RECORD
-            SetLocalPlayerData(scoreList.Length + 1 + string.Empty, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D, 100), PlayerProfile.Nickname, localPlayerWinAmount);
+            SetLocalPlayerData(localPlayerRank = scoreList.Length + 1 + string.Empty, WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D, 100), PlayerProfile.Nickname, localPlayerWinAmount);
         
         StartCoroutine(FetchingRecord(scoreList));
     }
@@ -110,7 +111,7 @@ public class Leaderboard : MonoBehaviour {
                     if (this == null)
                         return;
 
-                    if (scoreList[rank].Key.StartsWith("simple"))                                                                           //if player is guest and hasn't uilized link account / fb 
+                    if (result != null && scoreList[rank].Key.StartsWith("simple"))                                                                           //if player is guest and hasn't uilized link account / fb 
                     {       
                         // fetch and arrange available profile parameters
                         SetGuestPlayerDetails(rank + 1,
@@ -118,7 +119,7 @@ public class Leaderboard : MonoBehaviour {
                                               result.GetString("nickname"),
                                               scoreList[rank].GetLong("winamount"));
                     }
-                    else        // if player is linked
+                    else if (result != null)        // if player is linked; a record with no player object is passed over
                     {
                         SetFbPlayerDetails(rank + 1, result.GetString("nickname"), scoreList[rank].GetLong("winamount"),scoreList[rank].Key);     // else order for facebook serch and put 
                         
