@@ -138,9 +138,10 @@ namespace UnityEngine
     }
 
     // No network here: every request ends at once with an error.
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         public WWW(string url) { }
+        public void Dispose() { }
         public bool isDone => true;
         public string error => "Cannot resolve destination host";
         public Texture2D texture => new Texture2D(8, 8);

@@ -10,7 +10,7 @@ public class AppsFlyerManager {
     {
         AppsFlyer.init(devKey);
         AppsFlyer.setAppID(package_nama);
-        AppsFlyer.setIsDebug(true);
+        AppsFlyer.setIsDebug(isDebug);
         AppsFlyer.loadConversionData("AppsFlyerTrackerCallbacks", "didReceiveConversionData", "didReceiveConversionDataWithError");
     }
 }

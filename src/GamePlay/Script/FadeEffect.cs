@@ -55,7 +55,7 @@ public class FadeEffect : MonoBehaviour {
 
     void FadeInComplete()
     {
-        FadeOut(null, 1);
+        FadeOut(onFadeOutCompleted, 1);
         // play fade out
         if (onFadeInCompleted != null)
             onFadeInCompleted();
@@ -78,6 +78,7 @@ public class FadeEffect : MonoBehaviour {
     public void FadeOut(Action fadeOutCallback = null, float duration = 1)
     {
         gameObject.SetActive(true);
+        onFadeOutCompleted = fadeOutCallback;
         StartTween(new Color(1, 1, 1, 1), new Color(1, 1, 1, 0), duration, FadeOutComplete);
     }
 

@@ -142,6 +142,7 @@ public class TournamentUI : MonoBehaviour
 
     private void OnRoomListFailed(PlayerIOError playerIOError)
     {
+        searching = false;
         uiOverlay.SetActive(false);
     }
 
@@ -154,6 +155,7 @@ public class TournamentUI : MonoBehaviour
 
     private void OnRoomCreationFailed(PlayerIOError playerIOError)
     {
+        joining = false;
         uiOverlay.SetActive(false);
     }
 
@@ -172,6 +174,7 @@ public class TournamentUI : MonoBehaviour
 
     private void OnRoomJoinFailed(PlayerIOError playerIOError)
     {
+        joining = false;
         uiOverlay.SetActive(false);
     }
 

@@ -123,7 +123,7 @@ public class DailyReward : MonoBehaviour {
             {
                 txtTimeRemaining.text = ((int)remainingTime.TotalMinutes) + " mins";
             }
-            else if ((int)remainingTime.TotalSeconds > 1)
+            else if ((int)remainingTime.TotalSeconds > 0)
             {
                 txtTimeRemaining.text = ((int)remainingTime.TotalSeconds) + " secs";
             }

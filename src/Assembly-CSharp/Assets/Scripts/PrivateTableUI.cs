@@ -187,6 +187,10 @@ public class PrivateTableUI : MonoBehaviour {
         {
             MessageBox._instance.Show("Can't connect to server.");
         }
+        else
+        {
+            MessageBox._instance.Show("Please check your internet connection.");
+        }
     }
 
 }

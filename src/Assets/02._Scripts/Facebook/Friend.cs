@@ -205,6 +205,7 @@ public class Friend {
             Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f), 128);
             profileImg.sprite = sprite;
         }
+        www.Dispose();
     }
     public GameObject Clone()//To clone to cache invitable friend's prefab.
     {

@@ -22,8 +22,12 @@ public class FriendManager : MonoBehaviour
 
     void Awake()
     {
-        if (_instance == null)
-            _instance = this;
+        if (_instance != null)
+        {
+            Destroy(gameObject);//One manager lives across scenes.
+            return;
+        }
+        _instance = this;
         DontDestroyOnLoad(gameObject);
         SceneManager.sceneLoaded += (scene, mode) => friendContainer.gameObject.SetActive(scene.name == "MainMenu");
     }
@@ -127,7 +131,8 @@ public class FriendManager : MonoBehaviour
     public void EventHandler_BtnInvite(Friend friend)
     {
         string roomInfo = Game.roomId + ":" + Game.gameRoomType + ":" + Game.customBootAmount;
-        friendConn.Send("Invite", friend.Key, PlayerProfile.Nickname, roomInfo);
+        if (friendConn != null)
+            friendConn.Send("Invite", friend.Key, PlayerProfile.Nickname, roomInfo);
     }
 
     //Joins a friend's table, roomInfo "roomId:roomType[:bootAmount]".

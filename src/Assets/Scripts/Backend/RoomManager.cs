@@ -10,8 +10,12 @@ public class RoomManager : MonoBehaviour
 
     void Awake()
     {
-        if (instance == null)
-            instance = this;
+        if (instance != null)
+        {
+            Destroy(gameObject);//One manager lives across scenes.
+            return;
+        }
+        instance = this;
         DontDestroyOnLoad(gameObject);
     }
 

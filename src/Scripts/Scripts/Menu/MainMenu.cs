@@ -41,6 +41,7 @@ public class MainMenu : MonoBehaviour
 
 	void OnDestroy()
 	{
+		SceneManager.sceneLoaded -= OnSceneWasLoaded;
 		RemoveGestureRecognizers();
 	}
 
