@@ -19,7 +19,7 @@ public class GameTests
         Play play = new Play().GuestLogin();
         return play.Run("db PlayerObjects simpleguest2 nickname=Sita handplayed=3 handwon=1", "db PlayerObjects simpleguest3 nickname=Gita",
             "Main Camera " + button,
-            G + "Welcome simple5001 5001 " + money + " 100 100 12800 102400 " + seat + " 1 12800",
+            G + "Welcome simple5001 Raju " + money + " 100 100 12800 102400 " + seat + " 1 12800",
             G + "GameStatus \"" + others + "\" 0", G + "TookSeat simple5001 " + seat);
     }
 
@@ -45,7 +45,7 @@ public class GameTests
             play.Run("db PlayerObjects simpleguest4 nickname=Anu",
                 G + "UserJoined simpleguest4 guest4 15000 1", G + "SeatTaken");
             Assert.True(Sent("Ready 5001"));
-            Has(play, "Canvas/Money Panel/Money: ₹20,000", "Seats/Seat 1/Profile Details/txtName: Sita", "Seats/Seat 0/Profile Details/txtName: Gita", "Seats/Seat 2/Profile Details/txtName: Anu", Box + "All seats are taken.", "GameLogic/gameTypePanel/0: Classic");
+            Has(play, "Canvas/Money Panel/Money: ₹20,000", "Seats/Seat 3/Profile Details/txtName: Raju", "Seats/Seat 1/Profile Details/txtName: Sita", "Seats/Seat 0/Profile Details/txtName: Gita", "Seats/Seat 2/Profile Details/txtName: Anu", Box + "All seats are taken.", "GameLogic/gameTypePanel/0: Classic");
             Assert.True(Shown("Canvas/Table Info"));
         }
     }
@@ -78,7 +78,7 @@ public class GameTests
                 G + "NextTurn 0 true", "GameLogic BtnShow", G + "Show simple5001",
                 G + "Won simple5001 true 1300 \"simple5001:0,13,26;simpleguest2:1,2,3;\"", "wait 1");
             Assert.True(Sent("Chaal true") && Sent("Show"));
-            Has(play, "Seats/Seat 0/Profile Details/txtType: Pack", "Canvas/Winner Panel/amountText: ₹1,300");
+            Has(play, "Seats/Seat 0/Profile Details/txtType: Pack", "Canvas/Winner Panel/amountText: ₹1,300", "Canvas/Money Panel/Money: ₹19,700");
             Assert.Equal(20400, P(Me).money);
             Assert.Equal("Card 3", Art("Seats/Seat 1/Hand/Card 2"));
         }
@@ -195,13 +195,19 @@ public class GameTests
     [Fact]
     public void UpdateCoinsOnTheTurnOpensTheChaal()
     {
-        using (Play play = Round(Table(money: 250)))
+        // before a round, and after a chaal, an update changes only the money
+        using (Play play = Round(Table(money: 250).Run(G + "UpdateCoins simple5001 250")))
         {
             Button chaal = Game._instance.btnChaal.transform.GetChild(1).GetComponent<Button>();
             play.Run(G + "UpdateCoins simple5001 50");
             Assert.False(chaal.interactable);
             play.Run(G + "UpdateCoins simple5001 5000");
             Assert.True(chaal.interactable);
+            play.Run(G + "UpdateCoins simpleguest2 50");
+            Assert.True(chaal.interactable);
+            play.Run("GameLogic BtnChaal", G + "Chaal simple5001 false 100 400", G + "UpdateCoins simple5001 4900");
+            Assert.Equal(4900, P(Me).money);
+            Assert.DoesNotContain("host: ", play.Output);
         }
     }
 
@@ -216,7 +222,7 @@ public class GameTests
             Has(play, Msg + "Sita left the seat.");
             Assert.False(Game._instance.players.ContainsKey(Sita));
             int mark = play.Mark();
-            play.Run("room GameRoom other roomType=0", "GameLogic BtnSwitch", "wait 1", G + "Welcome simple5001 5001 18000 100 100 12800 102400 0 1 12800");
+            play.Run("room GameRoom other roomType=0", "GameLogic BtnSwitch", "wait 1", G + "Welcome simple5001 Raju 18000 100 100 12800 102400 0 1 12800");
             Assert.Equal("other", Game.roomId);
             Assert.DoesNotContain("scene: MainMenu", play.Since(mark));
             Assert.Equal("Game", SceneManager.GetActiveScene().name);

@@ -213,6 +213,7 @@ public class Game : MonoBehaviour
     /// </summary>
     private void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.S))
         {
             OnMessage(null, Message.Create("Sideshow", activePlayers[1], selfId, curPot));
@@ -222,12 +223,14 @@ public class Game : MonoBehaviour
         {
             BtnLobby();
         }
+#endif
     }
 
 
     private void OnDestroy()
     {
         gameConnection.OnMessage -= OnMessage;
+        gameConnection.OnDisconnect -= OnDisconnect;
     }
 
     private void OnApplicationQuit()
@@ -799,7 +802,7 @@ public class Game : MonoBehaviour
     private void Welcome(string pId, string nick, int money, int curStake, int bootAmount, int stakeMax, int potMax, int seat, string dealerGirlIndex, int maxChaalStake)
     {
 
-        Player player = new Player(-1, nick, PlayerProfile.Nickname, -1);
+        Player player = new Player(-1, PlayerProfile.UniqueId, PlayerProfile.Nickname, -1);
         selfId = pId;
         SetMoney(player, money);
         this.curStake = curStake;
@@ -1401,7 +1404,7 @@ public class Game : MonoBehaviour
         //If Local user send the gift then reduce the coin;
         if (sender == selfId)
         {
-            players[sender].money -= GiftManager.instance.GetGift(itemId).price;
+            players[sender].money -= GiftManager.instance.GetGift(itemId).price * receiverSeats.Length;
             SetLocalPlayerMoney(players[sender].money);
         }
 
@@ -1411,7 +1414,7 @@ public class Game : MonoBehaviour
     private void ChangeDealerGirl(string who, string dealerGirlId)
     {
         DealerGirlManager.instance.UpdateDealerGirl(dealerGirlId);
-        SetMoney(players[who], players[who].money - 200);
+        SetMoney(players[who], players[who].money - DealerGirlManager.instance.GetDealerGirl(dealerGirlId).price);
     }
 
     private void OnGiveTip(string who)
@@ -1434,10 +1437,10 @@ public class Game : MonoBehaviour
             players[playerId].money = coins;
         }
 
-        string localSelfId = activePlayers[currentTurn];
+        string localSelfId = curState == TableState.PLAYING && currentTurn != -1 ? activePlayers[currentTurn] : string.Empty;
         if (localSelfId == selfId)
         {
-            MyTurn(players[playerId].money >= curStake);
+            MyTurn(players[selfId].money >= curStake);
         }
     }
 

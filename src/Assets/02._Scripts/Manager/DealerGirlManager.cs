@@ -42,7 +42,7 @@ public class DealerGirlManager : MonoBehaviour
         dealerGirlSpriteRenderer.sprite = GetDealerGirl(dealerGirlId).sprite;//Update dealer girl.      
     }
 
-    DealerGirl GetDealerGirl(string id)
+    public DealerGirl GetDealerGirl(string id)
     {
         DealerGirl dealerGirl = dealerGirls[0];
         for(int i = 0; i < dealerGirls.Length; i++)
