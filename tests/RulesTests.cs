@@ -77,16 +77,20 @@ public class RulesTests
     [InlineData("3s Jh -", "-", T.PAIR, "3JJ")]
     [InlineData("Ac 9s Kh", "AK47", T.TRIPLE, "999")]
     [InlineData("Ac Kd 4h", "AK47", T.TRIPLE, "AAA")]
+    [InlineData("5h 5s -", "-", T.TRIPLE, "555")] // a pair in the last suits: the third card wraps to the first
+    [InlineData("5s 5h -", "-", T.TRIPLE, "555")]
     public void JokersMakeTheBestHand(string cards, string jokers, T type, string ranks)
     {
         HandE h = Hand(cards, jokers);
         HandE best = h.evaluatedHand ?? h;
         Assert.Equal(type, best.type);
         Assert.Equal(ranks, Ranks(best));
+        Assert.All(best.cards, c => Assert.InRange(c.Index, 0, 51));
     }
 
     [Theory]
     [InlineData("5c 5d -", "-", "Ac Ad Kh", null, 1)] // the joker's trail, not the pair, is compared
+    [InlineData("Ac Kd 4h", "AK47", "As Ad Ah", null, 0)] // trails of the same rank draw
     public void JokerHandsCompare(string a, string aj, string b, string bj, int expected)
     {
         AssertCompare(Hand(a, aj), Hand(b, bj), expected);

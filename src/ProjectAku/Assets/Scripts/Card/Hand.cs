@@ -129,8 +129,8 @@ public class HandE
 					bool isPaired = nonJokerCards[0].Rank == nonJokerCards[1].Rank;
 					if(isPaired && !isColored)
 					{
-						int thirdCardIndex = nonJokerCards[0].Index + 13 == nonJokerCards[1].Index ? 
-							nonJokerCards[0].Index + 26 : nonJokerCards[0].Index + 13;
+						int thirdCardIndex = (nonJokerCards[0].Index + 13) % 52 == nonJokerCards[1].Index ? 
+							(nonJokerCards[0].Index + 26) % 52 : (nonJokerCards[0].Index + 13) % 52;
 						evalutedHand.Set(nonJokerCards[0].Index, nonJokerCards[1].Index,  thirdCardIndex);
 					}
 					else if (isSequential) {
@@ -173,7 +173,7 @@ public class HandE
 				}
 				else if (jokerCardsLength == 2) {
 					evalutedHand = new HandE ();
-					evalutedHand.Set (nonJokerCards[0].Index, nonJokerCards[0].Index  + 13, nonJokerCards[0].Index + 26);
+					evalutedHand.Set (nonJokerCards[0].Index, (nonJokerCards[0].Index  + 13) % 52, (nonJokerCards[0].Index + 26) % 52);
 				}
 				else if(jokerCardsLength == 3) 
 				{
@@ -278,8 +278,10 @@ public class HandE
 				//They are both 3 of a kind,high card is the rank of triple card
 				if (hand [0].Rank > hand2 [0].Rank) {
 					return 1;
-				} else {
+				} else if (hand2 [0].Rank > hand [0].Rank) {
 					return -1;
+				} else {
+					return 0;
 				}
 			} else {
 				return 1;
