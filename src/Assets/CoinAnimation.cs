@@ -28,6 +28,7 @@ public class CoinAnimation : MonoBehaviour {
 	}
 	public void StopCoinAnimation()
 	{
+		StopAllCoroutines();
 		for(int i = coinHead.transform.childCount - 1 ; i >= 0 ; --i)
 		{
 			coinHead.transform.GetChild(i).GetComponent<Coin>().StopAnimation();

@@ -39,6 +39,7 @@ namespace UnityEngine.EventSystems
     {
         static EventSystem standIn;
         public static EventSystem current { get => standIn ??= new EventSystem(); set => standIn = value; }
+        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         public bool IsPointerOverGameObject(int pointerId) => false;
     }
 }

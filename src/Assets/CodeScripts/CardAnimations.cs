@@ -119,7 +119,7 @@ public class CardAnimations : MonoBehaviour
 			float t = Mathf.Min( Time.time - startTime, duration );
 			targetedTransform.localPosition = Vector3.Lerp( startPosition, endPosition, t / duration );
 
-			targetedTransform.localEulerAngles = Vector3.Slerp( startAngle, endAngle, t / duration );
+			targetedTransform.localEulerAngles = Vector3.Lerp( startAngle, endAngle, t / duration );
 
 			if( t == duration )
 			{
@@ -164,6 +164,7 @@ public class CardAnimations : MonoBehaviour
 			{
 				if( callback != null )
 					callback();
+				callback = null;
 			}
 
 			yield return null;

@@ -159,7 +159,7 @@ public class Constants
 	}
     public static string CurrencyString(double currency)
     {
-        string s = currency + string.Empty;
+        string s = System.Math.Round(currency) + string.Empty;
         if (s.Length < 4)
         {
             return "₹" + s;

@@ -58,6 +58,6 @@ public class _Button : MonoBehaviour
     // Fix click for uGUI.
     private bool IsOverUI()
     {
-        return UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(0);
+        return UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(0);
     }
 }

@@ -129,7 +129,7 @@ public class PlayerSpot : MonoBehaviour
 
             DatabaseManager.GetUserDetails(Constants.client, player.UniqueId, delegate(PlayerIOClient.DatabaseObject result)
             {
-                if (result != null)
+                if (result != null && player == p)
                 {
                     player.SetProfileDetails(result.GetString("nickname"), result.GetInt("handplayed"), result.GetInt("handwon"), result.GetInt("amount"), result.GetInt("exp"));
                     isProfileFetched = true;
@@ -186,9 +186,10 @@ public class PlayerSpot : MonoBehaviour
 
     private void SetPlayerDetails()
     {
-        DatabaseManager.GetUserDetails(Constants.client, player.UniqueId, delegate(PlayerIOClient.DatabaseObject result)
+        Player p = player;
+        DatabaseManager.GetUserDetails(Constants.client, p.UniqueId, delegate(PlayerIOClient.DatabaseObject result)
         {
-            if (result == null) return;
+            if (result == null || player != p) return;
 
             isProfileFetched = true;
             playerNameTextMesh.text = result.GetString("nickname");

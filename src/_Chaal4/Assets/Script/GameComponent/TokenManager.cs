@@ -33,7 +33,7 @@ public class TokenManager : MonoBehaviour
 	{
 		int tempAmount = amount;
 		startingPoint = new Vector3(position.x,position.y,0f);
-		while(tempAmount > 0)
+		while(tempAmount >= tokenRange[0])
 		{
 			int type = GetMaxValueToken(tempAmount);
 			tempAmount = tempAmount - tokenRange[type];

@@ -79,7 +79,7 @@ public class SmoothText : MonoBehaviour
 		if ( currentValue == amount)
 			return;
 
-		if( currentValue + amount > 2000000000)
+		if( amount > 2000000000)
 		{
 			txtString = Constants.CurrencyString(2000000000);
 			return;
@@ -100,7 +100,7 @@ public class SmoothText : MonoBehaviour
 	public int GetAmount()
 	{
 		int amount = 0;
-		if (int.TryParse (txtString, out amount))
+		if (int.TryParse (txtString.Replace("₹", string.Empty).Replace(",", string.Empty), out amount))
 			return amount;
 		return 0;
 	}
