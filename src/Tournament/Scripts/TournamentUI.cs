@@ -175,6 +175,8 @@ public class TournamentUI : MonoBehaviour
     private void OnRoomJoinFailed(PlayerIOError playerIOError)
     {
         joining = false;
+        receivedListing = false;// the next press lists the rooms again
+        availableRooms.Clear();
         uiOverlay.SetActive(false);
     }
 
