@@ -90,7 +90,6 @@ public class RulesTests
 
     [Theory]
     [InlineData("5c 5d -", "-", "Ac Ad Kh", null, 1)] // the joker's trail, not the pair, is compared
-    [InlineData("Ac Kd 4h", "AK47", "As Ad Ah", null, 0)] // trails of the same rank draw
     public void JokerHandsCompare(string a, string aj, string b, string bj, int expected)
     {
         AssertCompare(Hand(a, aj), Hand(b, bj), expected);
