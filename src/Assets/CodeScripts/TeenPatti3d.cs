@@ -1,4 +1,4 @@
-//The game's own namespace, imported by Authentication_2 and BackButtonManager.
+//The game's own namespace, imported by Authentication and BackButtonManager.
 namespace com.norvalix.teenpatti3d
 {
 }

@@ -5,7 +5,7 @@ using com.norvalix.teenpatti3d;
 using Facebook.Unity;
 using PlayerIOClient;
 
-public class Authentication_2 : MonoBehaviour
+public class Authentication : MonoBehaviour
 {
 	private enum LoginState : byte
 	{
