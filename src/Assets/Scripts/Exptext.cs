@@ -21,7 +21,7 @@ public class Exptext : MonoBehaviour {
 
 	void Start() 
 	{
-		Hashtable returnData = MiniJSON1.jsonDecode(json) as Hashtable;
+		Hashtable returnData = MiniJSON.jsonDecode(json) as Hashtable;
 		ArrayList array = returnData["data"] as ArrayList;
 		List<FBScoreList> scoredata = new List<FBScoreList>();
 		foreach (Hashtable child in array)

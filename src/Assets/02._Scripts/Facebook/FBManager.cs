@@ -192,7 +192,7 @@ public class FBManager
     {
         if (String.IsNullOrEmpty(iGraphResult.Error))
         {
-            Hashtable CompleteData = MiniJSON1.jsonDecode(iGraphResult.RawResult) as Hashtable;
+            Hashtable CompleteData = MiniJSON.jsonDecode(iGraphResult.RawResult) as Hashtable;
             ArrayList dataArrList = CompleteData["data"] as ArrayList;
 
             List<FBScoreList> mList = new List<FBScoreList>();

@@ -1,8 +1,8 @@
-// Stand-in for the MiniJSON plugin (MiniJSON1): JSON to Hashtable/ArrayList, done with System.Text.Json.
+// Stand-in for the MiniJSON plugin: JSON to Hashtable/ArrayList, done with System.Text.Json.
 using System.Collections;
 using System.Text.Json;
 
-public class MiniJSON1
+public class MiniJSON
 {
     // Objects become Hashtable, arrays ArrayList, numbers double; null on bad JSON.
     public static object jsonDecode(string json)
