@@ -341,7 +341,7 @@ public class Authentication : MonoBehaviour
 				}
 				else
 				{
-					PlayerProfile.fbpPofilePicFetched = true;
+					PlayerProfile.fbProfilePicFetched = true;
 					PlayerProfile.profileTexture2D = AvatarManager.GetAvatarTexture (PlayerProfile.AvatarIndex);
 					isProfileFetched = true;
 

@@ -269,7 +269,7 @@ public class FBManager
         if (String.IsNullOrEmpty(iGraphResult.Error) && !iGraphResult.Cancelled)
         {//ProfilePhotoCallback
             tex = iGraphResult.Texture;
-            PlayerProfile.fbpPofilePicFetched = true;
+            PlayerProfile.fbProfilePicFetched = true;
             PlayerProfile.profileTexture2D = tex; 
         }
         else

@@ -12,7 +12,7 @@ public class PlayerProfile
 	public static string privateRoomId = string.Empty;
 	public static bool isIntentRoomJoined;
 	public static Connection storeConn, lobbyConn;
-	public static bool fbpPofilePicFetched = false;
+	public static bool fbProfilePicFetched = false;
 	public static string reward = string.Empty;
 
 	private static int coins;
@@ -139,7 +139,7 @@ public class PlayerProfile
 
 	public static void OnSceneChange()
 	{
-		if (!fbpPofilePicFetched)
+		if (!fbProfilePicFetched)
 		{
 			FBManager.FetchProfilePic((obj) =>
 			{
