@@ -137,7 +137,7 @@ public class CardDealer : MonoBehaviour
 
 		Transform hand = GetHand( seat );
 		for( int i = 0; i < 3; i ++ )
-			SetJokerMark( hand.GetChild( i ), IsJoker( p.hand.cards[ i ] ) || ( i == 2 && Game.gameRoomType == 1 && p == Game._instance.GetLocalPlayer() ) );
+			SetJokerMark( hand.GetChild( i ), IsJoker( p.hand.cards[ i ] ) || ( i == 2 && Game.gameRoomType == GameRoomType.SINGLE_JOKER && p == Game._instance.GetLocalPlayer() ) );
 	}
 
 	//Single Joker mode: the local player's third card is the joker.

@@ -601,11 +601,11 @@ public class Game : MonoBehaviour
                     msg.GetInt(3)
                 );
 
-                if (gameRoomType == 2)
+                if (gameRoomType == GameRoomType.PACKING_JOKER)
                 {
                     CardDealer.instance.SetGameJokerCards(msg.GetInt(4), msg.GetInt(5), msg.GetInt(6));
                 }
-                else if (gameRoomType == 6)
+                else if (gameRoomType == GameRoomType.HUKAM)
                 {
                     CardDealer.instance.SetGameJokerCards(msg.GetInt(4));
                 }
@@ -1018,7 +1018,7 @@ public class Game : MonoBehaviour
 
         CardDealer.instance.Initialize();
 
-        if (gameRoomType == 4 || gameRoomType == 8)
+        if (gameRoomType == GameRoomType.AK47 || gameRoomType == GameRoomType.VIP_AK47)
         {
             CardDealer.instance.jokerRankCards = new CardRank[] { CardRank.Ace, CardRank.King, CardRank.Four, CardRank.Seven };
         }
@@ -1078,7 +1078,7 @@ public class Game : MonoBehaviour
             else if (activePlayers.Contains(selfId))
                 btnSeeCards.SetActive(showSeeCardButton);
 
-            if (gameRoomType == 1)
+            if (gameRoomType == GameRoomType.SINGLE_JOKER)
             {
                 CardDealer.instance.SetLocalPlayerJokerCard();
             }
@@ -1591,28 +1591,28 @@ public class Game : MonoBehaviour
 
     private void SetupGame()
     {
-        if (gameRoomType == 0)
+        if (gameRoomType == GameRoomType.CLASSIC)
         {
             carpetSprtieRenderer.sprite = carpetSprites[0];
             tableSpriteRender.sprite = tableSprites[0];
         }
-        else if (gameRoomType == 1)
+        else if (gameRoomType == GameRoomType.SINGLE_JOKER)
         {
             carpetSprtieRenderer.sprite = carpetSprites[1];
             tableSpriteRender.sprite = tableSprites[1];
         }
-        else if (gameRoomType >= 2 && gameRoomType <= 6)
+        else if (gameRoomType >= GameRoomType.PACKING_JOKER && gameRoomType <= GameRoomType.HUKAM)
         {
             carpetSprtieRenderer.sprite = carpetSprites[2];
             tableSpriteRender.sprite = tableSprites[2];
         }
-        else if (gameRoomType == 7 || gameRoomType == 8)
+        else if (gameRoomType == GameRoomType.VIP_CLASSIC || gameRoomType == GameRoomType.VIP_AK47)
         {
             carpetSprtieRenderer.sprite = carpetSprites[3];
             tableSpriteRender.sprite = tableSprites[3];
             showSeeCardButton = false;
         }
-        else if (gameRoomType == 9)
+        else if (gameRoomType == GameRoomType.PRIVATE)
         {
             carpetSprtieRenderer.sprite = carpetSprites[4];
             tableSpriteRender.sprite = tableSprites[4];
@@ -1630,13 +1630,13 @@ public class Game : MonoBehaviour
         tableNameText.text = "<size=50>Teenpatti Platinum</size>\n<size=100><b>" + Constants.GAME_MODE[gameRoomType] + "</b></size>";
         tableInfoWindow.transform.GetChild(0).GetChild(2).GetChild(gameRoomType).gameObject.SetActive(true);
 
-        if (gameRoomType != 9)
+        if (gameRoomType != GameRoomType.PRIVATE)
         {
             BackButtonManager.instance.ShowWindow(tableInfoWindow.gameObject);
         }
 
         //if joker card mode is enable then add joker card rank deck from server to refer in CardDealer.cs 
-        if (gameRoomType == 4 || gameRoomType == 8)
+        if (gameRoomType == GameRoomType.AK47 || gameRoomType == GameRoomType.VIP_AK47)
         {
             CardDealer.instance.jokerRankCards = new CardRank[] { CardRank.Ace, CardRank.King, CardRank.Four, CardRank.Seven };
         }

@@ -147,7 +147,7 @@ public class PrivateTableUI : MonoBehaviour {
     {
         Game.roomId = roomId;
         Game.isCreater = true;
-        Game.gameRoomType = 9;
+        Game.gameRoomType = GameRoomType.PRIVATE;
         Dictionary<string, string> joinInfo = new Dictionary<string, string>();
         joinInfo.Add("nickname", PlayerProfile.UniqueId);
         joinInfo.Add("roomType", "9"); // For matching room type
@@ -167,7 +167,7 @@ public class PrivateTableUI : MonoBehaviour {
     {
         Game.gameConnection = connection;
         Game.roomId = roomId;
-        Game.gameRoomType = 9;
+        Game.gameRoomType = GameRoomType.PRIVATE;
         LevelManager.LoadLevel("Game");
     }
 

@@ -72,8 +72,8 @@ public class PlayerSpot : MonoBehaviour
         if (gameObject.transform.GetSiblingIndex() == 3)
             return;
 
-		if (Game.gameRoomType != 9 ||
-			(Game.gameRoomType == 9 && Game.isCreater))
+		if (Game.gameRoomType != GameRoomType.PRIVATE ||
+			(Game.gameRoomType == GameRoomType.PRIVATE && Game.isCreater))
 	        btnInvite.SetActive(true);
 	    btnSit.SetActive(false);
     }

@@ -213,12 +213,12 @@ public class MainMenu : MonoBehaviour
 
 	void BtnFindGame()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(0));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.CLASSIC));
 	}
 
 	void BtnJokerGame()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(1));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.SINGLE_JOKER));
 	}
 
 	void BtnVariation()
@@ -249,27 +249,27 @@ public class MainMenu : MonoBehaviour
 
 	void BtnPackingJoker()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(2));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.PACKING_JOKER));
 	}
 
 	void BtnRoyal()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(3));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.ROYAL));
 	}
 
 	void BtnAK47()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(4));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.AK47));
 	}
 
 	void BtnMuflis()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(5));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.MUFLIS));
 	}
 
 	void BtnHukam()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(6));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.HUKAM));
 	}
 
 	void BtnVIPGame()
@@ -300,12 +300,12 @@ public class MainMenu : MonoBehaviour
 
 	void BtnVIPClassic()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(7));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.VIP_CLASSIC));
 	}
 
 	void BtnVIPJoker()
 	{
-		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(8));
+		ConnectionQuery.instance.CheckConnection(() => JoinGameRoom(GameRoomType.VIP_AK47));
 	}
 
 	void BtnLeaderboard()
