@@ -716,7 +716,7 @@ public class Game : MonoBehaviour
                 break;
             case "JokerHand":
                 CardDealer.instance.SetGameJokerCards(msg.GetInt(0), msg.GetInt(1), msg.GetInt(2));
-                CardDealer.instance.UpdatePlayerJokers(3, playersSeat[3].GetPlayer());
+                CardDealer.instance.UpdatePlayerJokers(MIDDLE_SEAT_NUMBER, playersSeat[MIDDLE_SEAT_NUMBER].GetPlayer());
                 break;
             case "Gift":
                 OnReceiveGifts(
@@ -1006,7 +1006,7 @@ public class Game : MonoBehaviour
         GameMessageManager._instance.DisplayMessage("Starting round...");
         curState = TableState.STARTING;
         activePlayers.Clear();
-        timer.CountDownFrom(5);
+        timer.CountDownFrom(START_WAIT_TIME / 1000);
 
         StartingNewRound();
 

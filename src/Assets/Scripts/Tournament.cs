@@ -383,7 +383,7 @@ public class Tournament : MonoBehaviour
         players.Add(pId, p);
         selfId = pId;
         SetMoney(p, money);
-        avgSeatRotation = 3 - seat;   // To define how the seats rotate for different player acording to seat number. ex if seat number is 0 it rotates by 3 else if seat number is 4 it will rotate by -1
+        avgSeatRotation = MIDDLE_SEAT_NUMBER - seat;   // To define how the seats rotate for different player acording to seat number. ex if seat number is 0 it rotates by 3 else if seat number is 4 it will rotate by -1
     }
 
     void GameStatus(Message msg)
@@ -503,7 +503,7 @@ public class Tournament : MonoBehaviour
                     else if (pId == turnPlayer)
                     {
                         timer.StopCountdown();
-                        timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+                        timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
                         if (activePlayers[currentTurn] == selfId)
                             MyTurn();
                     }
@@ -524,7 +524,7 @@ public class Tournament : MonoBehaviour
         curState = TableState.STARTING;
         activePlayers.Clear();
 
-        timer.CountDownFrom(10);
+        timer.CountDownFrom(START_WAIT_TIME / 1000);
         StartingNewRound();
         maxPot = sMaxPot;
         curStake = sCurStake;
@@ -580,7 +580,7 @@ public class Tournament : MonoBehaviour
         tokenStack.GetComponent<TweenScale>().StartTween(Vector3.zero, Vector3.one, .25f);
 
         currentTurn = firstTurn;
-        timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+        timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
         if (activePlayers[currentTurn] == selfId)
         {
             MyTurn();
@@ -646,7 +646,7 @@ public class Tournament : MonoBehaviour
             if (currentTurn >= activePlayers.Count)
                 currentTurn = 0;
 
-            timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+            timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
 
             if (activePlayers[currentTurn] == selfId)
             {
@@ -675,7 +675,7 @@ public class Tournament : MonoBehaviour
         timer.StopCountdown();
         if (activePlayers.Count > 1)
         {
-            timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+            timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
             if (activePlayers[currentTurn] == selfId)
             {
                 MyTurn();
@@ -742,7 +742,7 @@ public class Tournament : MonoBehaviour
         if (currentTurn >= activePlayers.Count)
             currentTurn = 0;
 
-        timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+        timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
         if (activePlayers[currentTurn] == selfId)
         {
             MyTurn();
@@ -765,7 +765,7 @@ public class Tournament : MonoBehaviour
         if (currentTurn >= activePlayers.Count)
             currentTurn = 0;
 
-        timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+        timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
         if (activePlayers[currentTurn] == selfId)
         {
             MyTurn();
@@ -807,7 +807,7 @@ public class Tournament : MonoBehaviour
         timer.StopCountdown();
         if (activePlayers.Count > 1)
         {
-            timer.CountDownFrom(15, players[activePlayers[currentTurn]].seat);
+            timer.CountDownFrom(MOVE_TIME_LIMIT / 1000, players[activePlayers[currentTurn]].seat);
             if (activePlayers[currentTurn] == selfId)
             {
                 MyTurn();
@@ -1027,8 +1027,8 @@ public class Tournament : MonoBehaviour
 
     void UpdatePlayerSit(int oldAvgSeatRotation, int newAngSeatRotation, Player player)
     {
-        int oldseat = (player.seat - oldAvgSeatRotation) % 5;
-        int newSeat = (newAngSeatRotation + oldseat) % 5;
+        int oldseat = (player.seat - oldAvgSeatRotation) % MAX_SEAT;
+        int newSeat = (newAngSeatRotation + oldseat) % MAX_SEAT;
         seats[player.seat].SendMessage("LeftSeat");
         player.seat = newSeat;
         seats[player.seat].SendMessage("TookSeat");

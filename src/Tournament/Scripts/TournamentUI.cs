@@ -98,7 +98,7 @@ public class TournamentUI : MonoBehaviour
         for (int i = 0; i < availableRooms.Count; i++)
         {
             RoomInfo roomInfo = availableRooms[i];
-            if (roomInfo.OnlineUsers < 5)
+            if (roomInfo.OnlineUsers < Constants.MAX_PLAYERS)
             {
                 Game.roomId = availableRooms[i].Id;
                 RoomManager.JoinRoom(Constants.client, -1, Game.roomId, joinData, OnRoomJoinSuccess, OnRoomJoinFailed);
