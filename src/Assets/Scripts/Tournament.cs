@@ -569,8 +569,6 @@ public class Tournament : MonoBehaviour
             CurPot = newPot;
         }
 
-        List<Transform> sortedChildren = new List<Transform> { };
-
         List<int> seatsPlaying = new List<int>();
         foreach (var id in activePlayers)
         {

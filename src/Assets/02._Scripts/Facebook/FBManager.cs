@@ -113,7 +113,7 @@ public class FBManager
     {
         Dictionary<string,string> data = new Dictionary<string, string>();
         data.Add("roomId",roomId);
-        FB.AppRequest("Come join me in Teenpatti Platinum", (List<string>)null, (List<object>)null, (IEnumerable<string>) null, new int?(), Json.Serialize(data) , "TeenPatti Platinum", new FacebookDelegate<IAppRequestResult>(AppRequestCallback));
+        FB.AppRequest("Come join me in Teenpatti Platinum", null, null, null, null, Json.Serialize(data) , "TeenPatti Platinum", new FacebookDelegate<IAppRequestResult>(AppRequestCallback));
     }
 
 

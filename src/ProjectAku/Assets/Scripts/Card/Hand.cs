@@ -190,7 +190,6 @@ public class HandE
 			Debug.Log("Best Hand: " + compareResult);
 			if(compareResult == -1)
 			{
-				this.evaluatedHand = new HandE();
 				this.evaluatedHand = evalutedHand;
 			}
 		}

@@ -87,10 +87,9 @@ public class TokenManager : MonoBehaviour
 	
 	void MoveTokenToTable()
 	{
-		GameObject obj = tokenObject;
 		Vector3 emPoint = new Vector3(endPoint.x, endPoint.y, currentZ);
 		tokensheadList.Add(tokenObject.GetComponent<TokenTween>());
-		obj.GetComponent<TokenTween>().StartTween(startingPoint, emPoint,new Vector3(3f,3f,3f),new Vector3(0f,0f,0f), 0.5f, null);
+		tokenObject.GetComponent<TokenTween>().StartTween(startingPoint, emPoint,new Vector3(3f,3f,3f),new Vector3(0f,0f,0f), 0.5f, null);
 		tokenObject = null;
 	}
 	public void MovePileOfToken(Vector2 position)
