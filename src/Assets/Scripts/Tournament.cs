@@ -903,8 +903,8 @@ public class Tournament : MonoBehaviour
             if (string.IsNullOrEmpty(activeHands[i])) continue;
             int id = int.Parse(activeHands[i].Split(':')[0]);
 
-            string[] hands1 = activeHands[i].Split(':')[1].Split(',');
-            players[id].SetHand(int.Parse(hands1[0]), int.Parse(hands1[1]), int.Parse(hands1[2]));
+            string[] cards = activeHands[i].Split(':')[1].Split(',');
+            players[id].SetHand(int.Parse(cards[0]), int.Parse(cards[1]), int.Parse(cards[2]));
             seats[players[id].seat].SendMessage("SetCards");
         }
 
