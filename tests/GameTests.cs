@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Playing at a table (issue #8): "simple5001" is the player (Raju), Sita and Gita sit at the table.
+// Playing at a table: "simple5001" is the player (Raju), Sita and Gita sit at the table.
 public class GameTests
 {
     public const string G = "> GameRoom ", Msg = "GameMessageManager/msgText: ", Box = "Overlay/MessageBox/msgText: ";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 9: tournaments, chosen in the menu (TournamentUI) and played in the Tournament scene.
+// Tournaments, chosen in the menu (TournamentUI) and played in the Tournament scene.
 public class TournamentTests
 {
     const string Panel = "Pop-Up Canvas/Tournament Panel";
