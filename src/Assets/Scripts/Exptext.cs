@@ -23,7 +23,6 @@ public class Exptext : MonoBehaviour {
 	{
 		Hashtable returnData = MiniJSON.jsonDecode(json) as Hashtable;
 		ArrayList array = returnData["data"] as ArrayList;
-		List<FBScoreList> scoredata = new List<FBScoreList>();
 		foreach (Hashtable child in array)
 		{
 			Debug.Log(((Hashtable)child["user"])["name"].ToString());
